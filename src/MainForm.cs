@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using Widgets;
 
@@ -399,6 +401,142 @@ namespace Reach
       double det = cm[0,0]*cm[1,1]-cm[0,1]*cm[1,0];
       double[,] res = {{ cm[1,1]/det, -cm[0,1]/det }, {-cm[1,0]/det, cm[0,0]/det}};
       return res;
+    }
+
+    /////////////////////////////////////////////////////////////////////
+    //  computation
+    /////////////////////////////////////////////////////////////////////
+    /// <summary>
+    /// Computes the reach sets of x' = Ax + Bu, |u| <= mu from the fields, with the extremal
+    /// trajectories, and shows them from step 0. A field that is not a number is named in a
+    /// message, and nothing changes.
+    /// </summary>
+    private void wCompute_Click(object sender, System.EventArgs e) {
+      TextBox[] fields = {wA11, wA12, wA21, wA22, wB1, wB2, wMu, wT, wDT, wX0, wY0, wR, wNV, wL};
+      double[] v = new double[fields.Length];
+      for (int i = 0; i < fields.Length; i++)
+        if (!double.TryParse(fields[i].Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v[i])) {
+          MessageBox.Show(fields[i].Name.Substring(1) + " is not a number.", "Compute");
+          return;
+        }
+      double[,] a = {{v[0], v[1]}, {v[2], v[3]}};
+      double mu = v[6], dt = v[8], r = v[11];
+      int n = (int)Math.Round(v[7] / dt), nv = (int)v[12];
+
+      // The exact step for a control held constant for dT: phi = e^(A dT) = sum (A dT)^m / m!,
+      // gamma = (sum A^m dT^(m+1) / (m+1)!) B; term is (A dT)^m / m!.
+      double[,] phi = new double[2,2], g = new double[2,2], term = {{1, 0}, {0, 1}};
+      for (int m = 0; m < 20; m++) {
+        double[,] next = new double[2,2];
+        for (int i = 0; i < 2; i++)
+          for (int j = 0; j < 2; j++) {
+            phi[i,j] += term[i,j];
+            g[i,j] += term[i,j] * dt / (m + 1);
+            for (int k = 0; k < 2; k++)
+              next[i,j] += term[i,k] * a[k,j] * dt / (m + 1);
+          }
+        term = next;
+      }
+      double[] gamma = {g[0,0] * v[4] + g[0,1] * v[5], g[1,0] * v[4] + g[1,1] * v[5]};
+
+      // The start set: the point x0, given twice as DrawPolygon needs two points, or the polygon
+      // of nv points at distance R around it.
+      PointF x0 = new PointF((float)v[9], (float)v[10]);
+      PointF[][] points = new PointF[n + 1][];
+      points[0] = new PointF[] {x0, x0};
+      if (nv > 0) {
+        points[0] = new PointF[nv];
+        for (int j = 0; j < nv; j++)
+          points[0][j] = new PointF(x0.X + (float)(r * Math.Cos(2 * Math.PI * j / nv)),
+            x0.Y + (float)(r * Math.Sin(2 * Math.PI * j / nv)));
+      }
+      // Each step maps every vertex with u = mu and u = -mu and keeps the convex hull.
+      for (int k = 0; k < n; k++) {
+        PointF[] next = new PointF[2 * points[k].Length];
+        for (int j = 0; j < points[k].Length; j++) {
+          next[2 * j] = Step(phi, gamma, points[k][j], mu);
+          next[2 * j + 1] = Step(phi, gamma, points[k][j], -mu);
+        }
+        points[k + 1] = ConvexHull(next);
+      }
+
+      List<IndexDrawingBase> drawings = new List<IndexDrawingBase>();
+      drawings.Add(new PolygonHistoryDrawing(points));
+      if (nv > 0) {
+        PointF[][] paths = new PointF[nv][];
+        for (int j = 0; j < nv; j++)
+          paths[j] = Extremal(phi, gamma, mu, points[0], 2 * Math.PI * j / nv, new PointF[n + 1]);
+        drawings.Add(new PolyVectorDrawing(paths));
+      }
+      PointF[] l = new PointF[n + 1];
+      drawings.Add(new TrajectoryVectorDrawing(Extremal(phi, gamma, mu, points[0], v[13] * Math.PI / 180, l), l));
+      wPlane.SetDrawings(drawings.ToArray());
+      wTrack.Value = 0;
+      wTrack.Maximum = n;
+    }
+
+    /// <summary>
+    /// One step of the system with the control u held: phi p + gamma u.
+    /// </summary>
+    PointF Step(double[,] phi, double[] gamma, PointF p, double u) {
+      return new PointF((float)(phi[0,0] * p.X + phi[0,1] * p.Y + gamma[0] * u),
+        (float)(phi[1,0] * p.X + phi[1,1] * p.Y + gamma[1] * u));
+    }
+
+    /// <summary>
+    /// The extremal trajectory of the discrete maximum principle for the start direction theta:
+    /// psi(k+1) = transpose(Inverse(phi)) psi(k), u(k) = mu sign(gamma . psi(k+1)), from the vertex
+    /// of start farthest along psi(0). It has l.Length points, and l gets psi(k) scaled to length 1,
+    /// an outer normal of the reach set at x(k).
+    /// </summary>
+    PointF[] Extremal(double[,] phi, double[] gamma, double mu, PointF[] start, double theta, PointF[] l) {
+      double[,] inv = Inverse(phi);
+      double p1 = Math.Cos(theta), p2 = Math.Sin(theta);
+      PointF[] x = new PointF[l.Length];
+      x[0] = start[0];
+      foreach (PointF p in start)
+        if (p.X * p1 + p.Y * p2 > x[0].X * p1 + x[0].Y * p2)
+          x[0] = p;
+      for (int k = 0; ; k++) {
+        double len = Math.Sqrt(p1 * p1 + p2 * p2);
+        p1 /= len;
+        p2 /= len;
+        l[k] = new PointF((float)p1, (float)p2);
+        if (k == x.Length - 1)
+          return x;
+        double q1 = inv[0,0] * p1 + inv[1,0] * p2;
+        p2 = inv[0,1] * p1 + inv[1,1] * p2;
+        p1 = q1;
+        x[k + 1] = Step(phi, gamma, x[k], mu * Math.Sign(gamma[0] * p1 + gamma[1] * p2));
+      }
+    }
+
+    /// <summary>
+    /// The convex hull of the points (monotone chain), its vertices in order around it. Points
+    /// that all coincide give that point twice, points on one line the two ends.
+    /// </summary>
+    static PointF[] ConvexHull(PointF[] p) {
+      Array.Sort(p, (a, b) => a.X != b.X ? a.X.CompareTo(b.X) : a.Y.CompareTo(b.Y));
+      PointF[] h = new PointF[2 * p.Length];
+      int k = 0;
+      // the lower chain from left to right, then the upper one back
+      for (int i = 0; i < p.Length; i++) {
+        while (k >= 2 && Cross(h[k - 2], h[k - 1], p[i]) <= 0) k--;
+        h[k++] = p[i];
+      }
+      for (int i = p.Length - 2, t = k + 1; i >= 0; i--) {
+        while (k >= t && Cross(h[k - 2], h[k - 1], p[i]) <= 0) k--;
+        h[k++] = p[i];
+      }
+      Array.Resize(ref h, k - 1);
+      return h;
+    }
+
+    /// <summary>
+    /// Positive when o, a, b turn counterclockwise.
+    /// </summary>
+    static double Cross(PointF o, PointF a, PointF b) {
+      return ((double)a.X - o.X) * ((double)b.Y - o.Y) - ((double)a.Y - o.Y) * ((double)b.X - o.X);
     }
 
     /// <summary>

@@ -15,6 +15,17 @@ namespace Reach {
 		Brush br_point;
 		float rad_point;
 
+		public PolyVectorDrawing(PointF[][] x) {
+			this.x = x;
+			// Width 0 draws one-pixel lines at any zoom.
+			pen_line = new Pen(Color.Blue, 0);
+			pen_poly = new Pen(Color.Red, 0);
+			br_point = Brushes.Blue;
+			rad_point = 5; // pixels
+			UpdateBounds();
+			UpdateUnitedBounds();
+		}
+
 		public override void Draw(Graphics draw, GraphBase graph) {
 			if(!Show || bounds.IsEmpty) return; // no draw if not required or if no data
 

@@ -16,6 +16,18 @@ namespace Reach
 		Brush br_point;
 		float rad_point;
 
+    public TrajectoryVectorDrawing(PointF[] x, PointF[] l)
+		{
+      this.x = x;
+      this.l = l;
+      // Width 0 draws one-pixel lines at any zoom.
+      this.pen_line = new Pen(Color.Green, 0);
+      this.pen_vect = new Pen(Color.Red, 0);
+      this.br_point = Brushes.Red;
+      this.rad_point = 6; // pixels
+      UpdateBounds();
+      UpdateUnitedBounds();
+		}
 
 		public override void Draw(System.Drawing.Graphics draw, GraphBase graph)
 		{
