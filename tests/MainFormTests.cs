@@ -57,16 +57,11 @@ namespace Reach.Tests {
 		}
 
 		[Fact]
-		public void ComputeWithTheDefaultsReachesHalfTSquaredAndT() {
+		public void ComputeWithTheDefaultsReachesHalfTSquaredAndTAndTheSliderShowsEachStep() {
 			Compute();
 			Assert.Equal(50, Track.Maximum);
 			Track.Value = 50;
 			AssertExtremes(12.5f, 5);
-		}
-
-		[Fact]
-		public void TheSliderShowsItsStep() {
-			Compute();
 			Track.Value = 10;
 			AssertExtremes(0.5f, 1);
 		}
