@@ -439,8 +439,8 @@ namespace Reach
       }
       double[] gamma = {g[0,0] * v[4] + g[0,1] * v[5], g[1,0] * v[4] + g[1,1] * v[5]};
 
-      // The start set: the point x0, given twice as DrawPolygon needs two points, or the polygon
-      // of nv points at distance R around it.
+      // The start set: the point x0, or the polygon of nv points at distance R around it. A single
+      // point is given twice, as DrawPolygon needs two points.
       PointF x0 = new PointF((float)v[9], (float)v[10]);
       PointF[][] points = new PointF[n + 1][];
       points[0] = new PointF[] {x0, x0};
@@ -450,6 +450,8 @@ namespace Reach
           points[0][j] = new PointF(x0.X + (float)(r * Math.Cos(2 * Math.PI * j / nv)),
             x0.Y + (float)(r * Math.Sin(2 * Math.PI * j / nv)));
       }
+      if (nv == 1)
+        points[0] = new PointF[] {points[0][0], points[0][0]};
       // Each step maps every vertex with u = mu and u = -mu and keeps the convex hull.
       for (int k = 0; k < n; k++) {
         PointF[] next = new PointF[2 * points[k].Length];

@@ -33,6 +33,9 @@ namespace Reach
       // Every polygon before the current index is drawn in gray first, so the current one in black
       // is painted on top.
       for (int i = 0; i < index; i++) {
+        // An empty polygon is skipped here too, as DrawPolygon throws on it.
+        if (points[i].Length == 0)
+          continue;
         //points transformation
         PointF[] windowPoints = new PointF[points[i].Length];
         for (int j = 0; j < windowPoints.Length; j++)
@@ -52,6 +55,9 @@ namespace Reach
 		public override void DrawToGnuPlot(ref string plot, ref string data,
       ref int data_index, string datafilename, GraphBase graph)
 		{
+      // An empty polygon, which Draw skips too, exports nothing and claims no data block.
+      if (points[index].Length == 0)
+        return;
       // The invariant culture keeps the decimal point a dot whatever the user's locale, as gnuplot
       // expects.
       System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;

@@ -87,6 +87,14 @@ namespace Reach.Tests {
 			string n = Environment.NewLine;
 			Assert.Equal("-0.005 -0.1" + n + "0.005 0.1" + n + "-0.005 -0.1" + n + n, data);
 			Assert.Equal(4, data_index);
+			// An empty polygon, which Draw skips, exports nothing, claims no block and is not drawn in gray.
+			PolygonHistoryDrawing empty = new PolygonHistoryDrawing(new[] {new PointF[0], new[] {PointF.Empty, new PointF(1, 1)}});
+			empty.DrawToGnuPlot(ref plot, ref data, ref data_index, "reach.dat", null);
+			Assert.Equal(4, data_index);
+			PlaneGraph plane = new PlaneGraph();
+			plane.SetDrawings(empty);
+			plane.SetIndex(1);
+			empty.Draw(Graphics.FromImage(new Bitmap(10, 10)), plane);
 		}
 
 		[Fact]
@@ -99,6 +107,9 @@ namespace Reach.Tests {
 			Assert.Equal(new[] {0f, 1, 0, -1, 0}, p.Select(q => (float)Math.Round(q.Y, 5)));
 			Track.Value = 50;
 			Assert.Equal(17.5f, ReachSet().Max(q => q.X), 3);
+			// One vertex is a start set that can be painted.
+			Compute("wNV", "1");
+			Drawings[0].Draw(Graphics.FromImage(new Bitmap(10, 10)), Get<PlaneGraph>(form, "wPlane"));
 		}
 
 		[Fact]
