@@ -39,14 +39,14 @@ namespace Reach
         //points transformation
         PointF[] windowPoints = new PointF[points[i].Length];
         for (int j = 0; j < windowPoints.Length; j++)
-          windowPoints[j] = (PointF)graph.ToWindow(points[i][j]);
+          windowPoints[j] = graph.ToWindow(points[i][j]);
         //drawing
         draw.DrawPolygon(pen_hist, windowPoints);
       }
       //points transformation
       PointF[] wPoints = new PointF[points[index].Length];
       for (int j = 0; j < wPoints.Length; j++)
-        wPoints[j] = (PointF)graph.ToWindow(points[index][j]);
+        wPoints[j] = graph.ToWindow(points[index][j]);
       //drawing
       draw.DrawPolygon(pen_line, wPoints);
 

@@ -38,7 +38,7 @@ namespace Reach
       PointF[] pf = new PointF[index+1];
       int i;
       for (i = 0; i <= index; i++) {
-        pf[i] = (PointF)graph.ToWindow(x[i]);
+        pf[i] = graph.ToWindow(x[i]);
       }
 
       // draw trajectory
