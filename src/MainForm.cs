@@ -399,8 +399,7 @@ namespace Reach
     /// </summary>
     double[,] Inverse(double[,] cm) {
       double det = cm[0,0]*cm[1,1]-cm[0,1]*cm[1,0];
-      double[,] res = {{ cm[1,1]/det, -cm[0,1]/det }, {-cm[1,0]/det, cm[0,0]/det}};
-      return res;
+      return new double[,] {{ cm[1,1]/det, -cm[0,1]/det }, {-cm[1,0]/det, cm[0,0]/det}};
     }
 
     /////////////////////////////////////////////////////////////////////

@@ -36,8 +36,7 @@ namespace Reach
 
       // transformate
       PointF[] pf = new PointF[index+1];
-      int i;
-      for (i = 0; i <= index; i++) {
+      for (int i = 0; i <= index; i++) {
         pf[i] = graph.ToWindow(x[i]);
       }
 
